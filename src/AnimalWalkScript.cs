@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
+using Prototype;
 
 /// <summary>
 /// Walk variant: every frame it moves along its current facing while a tween turns it toward the

@@ -169,5 +169,8 @@ public class Game : MonoBehaviour
     {
         // Game level managers should be loaded here...
         SelfieMode.Initialize();
+
+        // The animal exists, hidden, before the target can be found; the target handler shows it.
+        Animals.Create().SetActive(false);
     }
 }

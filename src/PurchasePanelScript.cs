@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using TMPro;
+using Prototype;
 
 public class PurchasePanelScript : PanelScript
 {	

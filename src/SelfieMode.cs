@@ -1,4 +1,5 @@
 using UnityEngine;
+using Prototype;
 
 public class SelfieMode : MonoBehaviour {
 	

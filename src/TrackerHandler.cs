@@ -1,5 +1,6 @@
 using UnityEngine;
 using Vuforia;
+using Prototype;
 
 public class TrackerHandler : MonoBehaviour, ITrackableEventHandler
 {
@@ -278,9 +279,9 @@ public class TrackerHandler : MonoBehaviour, ITrackableEventHandler
 			state = TrackerDistanceState.InRange;
 		}
 
-		// The second test is already covered by the first, so any status other than TRACKED yields
-		// None.
-		if(Status != TrackableBehaviour.Status.TRACKED || Status == TrackableBehaviour.Status.EXTENDED_TRACKED)
+		// TRACKED and EXTENDED_TRACKED both count as tracked, as everywhere else; any other status
+		// yields None.
+		if(Status != TrackableBehaviour.Status.TRACKED && Status != TrackableBehaviour.Status.EXTENDED_TRACKED)
 		{
 			state = TrackerDistanceState.None;
 		}

@@ -32,5 +32,8 @@ namespace Prototype
         public AnimalData currentShopAnimal;
         
         public List<AnimalData> availableAnimals;
+
+        // Product ID of the gold upgrade, which unlocks every animal at once.
+        public string goldProductID = string.Empty;
     }
 }

@@ -1,0 +1,7 @@
+/// <summary>
+/// Controls part of SettingsData. It holds nothing yet.
+/// </summary>
+[System.Serializable]
+public class SettingsDataControls
+{
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Game-specific part of SettingsData. It holds nothing yet.
+/// </summary>
+[System.Serializable]
+public class SettingsDataSpecifics
+{
+}
