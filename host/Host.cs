@@ -188,7 +188,7 @@ public static class Host
               .Append(", position ").Append(t.GetChild(0).position).Append(", scale ").Append(t.localScale).Append('\n');
             sb.Append("  components: ").Append(string.Join(", ", t.GetChild(0).GetComponents<Component>().Select(c => c.GetType().Name))).Append('\n');
             var anim = t.GetChild(0).GetComponent<Animator>();
-            if (anim != null) sb.Append("  Walking ").Append(anim.GetBool("Walking")).Append('\n');
+            if (anim != null) sb.Append("  Walking ").Append(anim.GetBool("Walking")).Append(", renderers ").Append(t.GetComponentInChildren<Renderer>(true).enabled ? "on" : "off").Append('\n');
             Camera cam = Camera.main;
             if (cam != null)
             {
@@ -196,6 +196,14 @@ public static class Host
                 toCam.y = 0f;
                 sb.Append("  angle to camera ").Append(Vector3.Angle(t.forward, toCam).ToString("F1", CultureInfo.InvariantCulture)).Append('\n');
             }
+        }
+        var tracker = UnityEngine.Object.FindObjectOfType<TrackerHandler>();
+        if (tracker != null)
+        {
+            object distance = typeof(TrackerHandler).GetField("currentDistanceState", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(tracker);
+            sb.Append("Tracking ").Append(tracker.Status).Append(", distance ").Append(distance)
+              .Append(", camera ").Append(Camera.main.transform.position).Append(", tracker ").Append(TrackerManager.Instance.GetTracker<ObjectTracker>().IsActive ? "running" : "stopped")
+              .Append(", camera device ").Append(CameraDevice.Instance.GetCameraDirection()).Append('\n');
         }
         var marker = GameObject.Find("Touch Target Pivot");
         if (marker != null) sb.Append("Marker at ").Append(marker.transform.position).Append('\n');

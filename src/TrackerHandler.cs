@@ -229,12 +229,12 @@ public class TrackerHandler : MonoBehaviour, ITrackableEventHandler
 		animal.GetComponent<TurnToCamOnCreation>().TurnToCam();
 
     if (GameData.animals.currentARAnimal.prefabName == "Lemur") {
-      Animals.currentAnimal.GetComponentInChildren<AnimalJumpScript>().StopAll();
+      Animals.currentAnimal.GetComponentInChildren<AnimalJumpScript>(true).StopAll();
 
     }
     else
     {
-      Animals.currentAnimal.GetComponentInChildren<AnimalWalkScript>().StopAll();
+      Animals.currentAnimal.GetComponentInChildren<AnimalWalkScript>(true).StopAll();
     }
 		ReEvaluateDistanceState();
 	}

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 /// <summary>A fresh start of the game through the host's scenes and the real boot, with its own save folder and log.</summary>
@@ -15,6 +16,13 @@ public abstract class GameTest : IDisposable
         Application.persistentDataPath = dataPath;
         Application.platform = RuntimePlatform.LinuxPlayer;
         Application.logMessageReceived += OnLog;
+        // A new start is a new process: the game's static fields get their first values again.
+        foreach (Type t in typeof(Game).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition))
+        {
+            foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Where(f => !f.IsLiteral && !f.IsInitOnly))
+                f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+            t.TypeInitializer?.Invoke(null, null);
+        }
         Host.Start();
     }
 
