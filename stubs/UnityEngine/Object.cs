@@ -17,7 +17,7 @@ namespace UnityEngine
         static int nextId = 1;
         int id = nextId++;
         internal bool destroyed;
-        public string name { get; set; }
+        public virtual string name { get; set; }
         public HideFlags hideFlags { get; set; }
 
         public int GetInstanceID() { return id; }
@@ -180,7 +180,8 @@ namespace UnityEngine
     public class Component : Object
     {
         GameObject owner;
-        internal void Attach(GameObject aGameObject) { owner = aGameObject; name = aGameObject.name; }
+        internal void Attach(GameObject aGameObject) { owner = aGameObject; }
+        public override string name { get { return owner.name; } set { owner.name = value; } }
         public GameObject gameObject { get { return owner; } }
         public Transform transform { get { return owner.transform; } }
         public string tag { get { return owner.tag; } set { owner.tag = value; } }
