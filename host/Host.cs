@@ -171,6 +171,11 @@ public static class Host
                 {
                     sb.Append("  ").Append(text.name).Append(": ").Append(text.text).Append('\n');
                 }
+                foreach (var image in child.GetComponentsInChildren<UnityEngine.UI.Image>().Where(i => i.sprite != null))
+                {
+                    sb.Append("  ").Append(image.name).Append(": picture ").Append(image.sprite.name).Append(' ').Append(image.sprite.rect.width).Append('x').Append(image.sprite.rect.height)
+                      .Append(image.transform.parent is RectTransform box ? ", in " + box.sizeDelta : "").Append('\n');
+                }
             }
         }
         if (Prototype.GameData.initialized && Prototype.GameData.animals.currentARAnimal != null && !string.IsNullOrEmpty(Prototype.GameData.animals.currentARAnimal.prefabName))

@@ -16,7 +16,12 @@ public abstract class GameTest : IDisposable
         Application.persistentDataPath = dataPath;
         Application.platform = RuntimePlatform.LinuxPlayer;
         Application.logMessageReceived += OnLog;
-        // A new start is a new process: the game's static fields get their first values again.
+        Restart();
+    }
+
+    /// <summary>Quits and starts again. A new start is a new process: the game's static fields get their first values again.</summary>
+    protected void Restart()
+    {
         foreach (Type t in typeof(Game).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition))
         {
             foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Where(f => !f.IsLiteral && !f.IsInitOnly))
