@@ -190,8 +190,9 @@ public static class Host
             Transform t = animal.transform;
             sb.Append("Animal ").Append(animal.name).Append(animal.activeSelf ? " shown" : " hidden")
               .Append(", parent ").Append(t.parent != null ? t.parent.name : "none")
-              .Append(", position ").Append(t.GetChild(0).position).Append(", scale ").Append(t.localScale).Append('\n');
-            sb.Append("  components: ").Append(string.Join(", ", t.GetChild(0).GetComponents<Component>().Select(c => c.GetType().Name))).Append('\n');
+              .Append(", at ").Append(t.position).Append(", model at ").Append(t.GetChild(0).position).Append(", scale ").Append(t.localScale).Append('\n');
+            sb.Append("  components: ").Append(string.Join(", ", t.GetComponents<Component>().Select(c => c.GetType().Name))).Append('\n');
+            sb.Append("  model: ").Append(string.Join(", ", t.GetChild(0).GetComponents<Component>().Select(c => c.GetType().Name))).Append('\n');
             var anim = t.GetChild(0).GetComponent<Animator>();
             if (anim != null) sb.Append("  Walking ").Append(anim.GetBool("Walking")).Append(", renderers ").Append(t.GetComponentInChildren<Renderer>(true).enabled ? "on" : "off").Append('\n');
             Camera cam = Camera.main;

@@ -72,7 +72,7 @@ namespace UnityEngine
                 }
             }
             foreach (var b in Behaviours()) if (b.started && b.isActiveAndEnabled) Send(b, "Update", null);
-            foreach (var inv in invokes.Where(i => i.time <= Time.time).ToList())
+            foreach (var inv in invokes.Where(i => i.time <= Time.time + 1e-5f).ToList())
             {
                 invokes.Remove(inv);
                 if (inv.owner) Send(inv.owner, inv.method, null);
