@@ -19,6 +19,10 @@ public static class Host
 
     public static void Main()
     {
+        // The servers the game calls by URL: one stand-in on loopback, and every request pointed at it.
+        var tokens = (Environment.GetEnvironmentVariable("GAME_SERVER_PAGE_TOKENS") ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+        var server = new Servers.StandInServer(tokens, Environment.GetEnvironmentVariable("GAME_SERVER_FALLBACK_TOKEN") ?? "fallbackToken", Environment.GetEnvironmentVariable("GAME_SERVER_CONDIMENT") ?? "salt");
+        if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_WEB_REDIRECT"))) server.Redirect();
         Start();
         string line;
         while ((line = Console.ReadLine()) != null)
@@ -33,8 +37,6 @@ public static class Host
     public static void Start()
     {
         Player.Reset();
-        FB.Reset();
-        TrackerManager.Reset();
         fingers.Clear();
         Player.sceneBuilder = Scenes.Build;
         Player.Start(typeof(Game).Assembly, "Main");
@@ -210,6 +212,10 @@ public static class Host
             sb.Append("Tracking ").Append(tracker.Status).Append(", distance ").Append(distance)
               .Append(", camera ").Append(Camera.main.transform.position).Append(", tracker ").Append(TrackerManager.Instance.GetTracker<ObjectTracker>().IsActive ? "running" : "stopped")
               .Append(", camera device ").Append(CameraDevice.Instance.GetCameraDirection()).Append('\n');
+        }
+        if (XFacebook.initialized && XFacebook.userDetails != null)
+        {
+            sb.Append("Signed in: ").Append(XFacebook.userDetails.userID).Append(' ').Append(XFacebook.userDetails.name).Append(' ').Append(XFacebook.userDetails.email).Append('\n');
         }
         var marker = GameObject.Find("Touch Target Pivot");
         if (marker != null) sb.Append("Marker at ").Append(marker.transform.position).Append('\n');

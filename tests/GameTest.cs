@@ -20,7 +20,7 @@ public abstract class GameTest : IDisposable
     }
 
     /// <summary>Quits and starts again. A new start is a new process: the game's static fields get their first values again.</summary>
-    protected void Restart()
+    protected void Restart(Action aBeforeStart = null)
     {
         foreach (Type t in typeof(Game).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition))
         {
@@ -28,6 +28,10 @@ public abstract class GameTest : IDisposable
                 f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
             t.TypeInitializer?.Invoke(null, null);
         }
+        Facebook.Unity.FB.Reset();
+        Vuforia.TrackerManager.Reset();
+        VoxelBusters.NativePlugins.Billing.Reset();
+        aBeforeStart?.Invoke();
         Host.Start();
     }
 

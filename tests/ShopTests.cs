@@ -11,12 +11,6 @@ public class ShopTests : GameTest
 {
     public ShopTests() { EnterGame("Elephant"); }
 
-    public override void Dispose()
-    {
-        Billing.PayForTest(false);
-        base.Dispose();
-    }
-
     static Transform Shop() { return Panel("PurchasePanel").transform; }
     static bool Shown(string aPath) { return Shop().Find(aPath).gameObject.activeSelf; }
     static string Text(string aPath) { return Shop().Find(aPath).GetComponent<TextMeshProUGUI>().text; }

@@ -29,10 +29,10 @@ namespace Servers
         public readonly List<Dictionary<string, string>> helperRequests = new List<Dictionary<string, string>>();
         public string Url { get; private set; }
 
-        /// <summary>Starts on a free loopback port; the album takes aPageTokens, the helper hands out aFallbackToken to callers who hash with aCondiment.</summary>
+        /// <summary>Starts on a free loopback port; the album takes aPageTokens and aFallbackToken, which the helper hands out to callers who hash with aCondiment.</summary>
         public StandInServer(IEnumerable<string> aPageTokens, string aFallbackToken, string aCondiment)
         {
-            pageTokens = new HashSet<string>(aPageTokens);
+            pageTokens = new HashSet<string>(aPageTokens) { aFallbackToken };
             fallbackToken = aFallbackToken;
             condiment = aCondiment;
             var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);

@@ -38,6 +38,14 @@ namespace VoxelBusters.NativePlugins
         static bool paid;
         static BillingProduct[] known = new BillingProduct[0];
 
+        /// <summary>A fresh store, as at a new start: no listeners, unpaid.</summary>
+        public static void Reset()
+        {
+            DidFinishRequestForBillingProductsEvent = null;
+            DidFinishProductPurchaseEvent = null;
+            paid = false;
+        }
+
         /// <summary>For a test's own call only: whether the store takes the next purchases as paid.</summary>
         public static void PayForTest(bool aPaid) { paid = aPaid; }
 
