@@ -213,6 +213,11 @@ public static class Host
               .Append(", camera ").Append(Camera.main.transform.position).Append(", tracker ").Append(TrackerManager.Instance.GetTracker<ObjectTracker>().IsActive ? "running" : "stopped")
               .Append(", camera device ").Append(CameraDevice.Instance.GetCameraDirection()).Append('\n');
         }
+        foreach (var source in UnityEngine.Object.FindObjectsOfType<AudioSource>())
+        {
+            sb.Append("Sound ").Append(source.clip != null ? source.clip.name : "none").Append(" on ").Append(source.gameObject.name)
+              .Append(source.isPlaying ? " playing" : " stopped").Append(", volume ").Append(source.volume.ToString("F2", CultureInfo.InvariantCulture)).Append('\n');
+        }
         if (XFacebook.initialized && XFacebook.userDetails != null)
         {
             sb.Append("Signed in: ").Append(XFacebook.userDetails.userID).Append(' ').Append(XFacebook.userDetails.name).Append(' ').Append(XFacebook.userDetails.email).Append('\n');
