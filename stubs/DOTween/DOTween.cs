@@ -22,15 +22,8 @@ namespace DG.Tweening
 
         protected Tween() { DOTween.Add(this); }
 
-        public void Kill(bool aComplete = false)
-        {
-            if (!active) return;
-            if (aComplete) { Apply(1f); onComplete?.Invoke(); }
-            active = false;
-        }
+        public void Kill() { active = false; }
 
-        public bool IsActive() { return active; }
-        public bool IsPlaying() { return active; }
         public void Play() { }
 
         internal abstract void Apply(float aProgress);
@@ -145,14 +138,12 @@ namespace DG.Tweening
             }
         }
 
-        public static int KillAll() { int n = tweens.Count; foreach (var t in tweens.ToList()) t.Kill(); tweens.Clear(); return n; }
     }
 
     public static class TweenSettingsExtensions
     {
         public static T SetEase<T>(this T aTween, Ease anEase) where T : Tween { aTween.ease = anEase; return aTween; }
         public static T OnComplete<T>(this T aTween, TweenCallback anAction) where T : Tween { aTween.onComplete = anAction; return aTween; }
-        public static T SetLoops<T>(this T aTween, int aLoops) where T : Tween { aTween.loops = aLoops; return aTween; }
     }
 
     public static class ShortcutExtensions
@@ -178,8 +169,6 @@ namespace DG.Tweening
         }
 
         public static Tweener DOScale(this Transform aTarget, Vector3 anEnd, float aDuration) { return To(aTarget, aDuration, () => aTarget.localScale, v => aTarget.localScale = v, anEnd, L); }
-        public static Tweener DOScale(this Transform aTarget, float anEnd, float aDuration) { return aTarget.DOScale(Vector3.one * anEnd, aDuration); }
-        public static Tweener DOMove(this Transform aTarget, Vector3 anEnd, float aDuration) { return To(aTarget, aDuration, () => aTarget.position, v => aTarget.position = v, anEnd, L); }
         public static Tweener DOLocalMoveZ(this Transform aTarget, float anEnd, float aDuration)
         {
             return To(aTarget, aDuration, () => aTarget.localPosition.z, z => aTarget.localPosition = new Vector3(aTarget.localPosition.x, aTarget.localPosition.y, z), anEnd, (a, b, t) => a + (b - a) * t);
@@ -190,6 +179,5 @@ namespace DG.Tweening
         }
         public static Tweener DOFade(this SpriteRenderer aTarget, float anEnd, float aDuration) { return To(aTarget, aDuration, () => aTarget.color, c => aTarget.color = c, WithAlpha(aTarget.color, anEnd), (a, b, t) => WithAlpha(a, a.a + (anEnd - a.a) * t)); }
         public static Tweener DOFade(this Graphic aTarget, float anEnd, float aDuration) { return To(aTarget, aDuration, () => aTarget.color, c => aTarget.color = c, WithAlpha(aTarget.color, anEnd), (a, b, t) => WithAlpha(a, a.a + (anEnd - a.a) * t)); }
-        public static Tweener DOColor(this Graphic aTarget, Color anEnd, float aDuration) { return To(aTarget, aDuration, () => aTarget.color, c => aTarget.color = c, anEnd, L); }
     }
 }

@@ -17,26 +17,23 @@ namespace Facebook.Unity
     {
         string Error { get; }
         bool Cancelled { get; }
-        string RawResult { get; }
     }
-    public interface ILoginResult : IResult { AccessToken AccessToken { get; } }
+    public interface ILoginResult : IResult { }
     public interface IGraphResult : IResult
     {
         IDictionary<string, object> ResultDictionary { get; }
         Texture2D Texture { get; }
     }
-    public interface IShareResult : IResult { string PostId { get; } }
+    public interface IShareResult : IResult { }
 
     class Result : ILoginResult, IGraphResult, IShareResult
     {
         public string Error { get; set; }
         public bool Cancelled { get; set; }
-        public string RawResult { get; set; }
-        public AccessToken AccessToken { get; set; }
         public IDictionary<string, object> ResultDictionary { get; set; } = new Dictionary<string, object>();
         public Texture2D Texture { get; set; }
-        public string PostId { get; set; }
-        public override string ToString() { return "Result: error=" + Error + " cancelled=" + Cancelled + " raw=" + RawResult; }
+        public string Shared { get; set; }
+        public override string ToString() { return "Result: error=" + Error + " cancelled=" + Cancelled + " shared=" + Shared; }
     }
 
     public class AccessToken
@@ -111,7 +108,6 @@ namespace Facebook.Unity
             {
                 IsLoggedIn = true;
                 AccessToken.CurrentAccessToken = new AccessToken(Token(userId), userId);
-                r.AccessToken = AccessToken.CurrentAccessToken;
             }
             else if (nextLogin == LoginAnswer.Cancel) r.Cancelled = true;
             else r.Error = "Login failed";
@@ -136,7 +132,7 @@ namespace Facebook.Unity
         public static void ShareLink(Uri contentURL, string contentTitle, string contentDescription, Uri photoURL, FacebookDelegate<IShareResult> callback)
         {
             sharedLinks.Add(contentURL);
-            callback?.Invoke(new Result { PostId = "post-" + sharedLinks.Count, RawResult = contentURL.ToString() });
+            callback?.Invoke(new Result { Shared = contentURL.ToString() });
         }
 
         public static void LogAppEvent(string logEvent, float? valueToSum, Dictionary<string, object> parameters)

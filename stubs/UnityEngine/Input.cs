@@ -7,7 +7,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, LeftShift = 304, RightShift = 303, Mouse0 = 323, Mouse1 = 324 }
+    public enum KeyCode { None = 0, Tab = 9, Return = 13, Space = 32, LeftShift = 304 }
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
     public struct Touch
@@ -37,7 +37,6 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int aButton) { return mouseNow[aButton] && !mouseLast[aButton]; }
         public static bool GetMouseButtonUp(int aButton) { return !mouseNow[aButton] && mouseLast[aButton]; }
         public static bool GetKey(KeyCode aKey) { return keysNow.Contains(aKey); }
-        public static bool GetKeyDown(KeyCode aKey) { return keysNow.Contains(aKey) && !keysLast.Contains(aKey); }
         public static bool GetKeyUp(KeyCode aKey) { return !keysNow.Contains(aKey) && keysLast.Contains(aKey); }
         public static bool GetButton(string aButtonName) { return buttonsHeld.Contains(aButtonName); }
         public static float GetAxis(string anAxisName) { return axesNow.TryGetValue(anAxisName, out var v) ? v : 0f; }

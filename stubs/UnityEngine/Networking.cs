@@ -13,7 +13,6 @@ namespace UnityEngine
     {
         internal Task task;
         public bool isDone { get { return task == null || task.IsCompleted; } }
-        public float progress { get { return isDone ? 1f : 0f; } }
     }
 
     public class WWWForm
@@ -103,16 +102,13 @@ namespace UnityEngine.Networking
         readonly Dictionary<string, string> requestHeaders = new Dictionary<string, string>();
         Dictionary<string, string> responseHeaders = new Dictionary<string, string>();
 
-        public UnityWebRequest(string aUrl, string aMethod) { url = aUrl; method = new HttpMethod(aMethod); }
         UnityWebRequest(string aUrl, HttpMethod aMethod, WWWForm aForm) { url = aUrl; method = aMethod; form = aForm; }
 
         public static UnityWebRequest Post(string aUrl, WWWForm aForm) { return new UnityWebRequest(aUrl, HttpMethod.Post, aForm); }
-        public static UnityWebRequest Get(string aUrl) { return new UnityWebRequest(aUrl, HttpMethod.Get, null); }
 
         public string url { get; set; }
         public long responseCode { get; private set; }
         public bool isError { get; private set; }
-        public bool isNetworkError { get { return isError; } }
         public string error { get; private set; }
         public bool isDone { get; private set; }
         public DownloadHandler downloadHandler { get; set; } = new DownloadHandler();
@@ -120,8 +116,7 @@ namespace UnityEngine.Networking
         public void SetRequestHeader(string aName, string aValue) { requestHeaders[aName] = aValue; }
         public Dictionary<string, string> GetResponseHeaders() { return responseHeaders; }
 
-        public UnityWebRequestAsyncOperation Send() { return SendWebRequest(); }
-        public UnityWebRequestAsyncOperation SendWebRequest()
+        public UnityWebRequestAsyncOperation Send()
         {
             var op = new UnityWebRequestAsyncOperation();
             op.task = Task.Run(async () =>

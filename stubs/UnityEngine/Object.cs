@@ -42,7 +42,6 @@ namespace UnityEngine
             if (!Alive(anObject)) return;
             Player.QueueDestroy(anObject, Time.time + aDelay);
         }
-        public static void DestroyImmediate(Object anObject) { Player.DestroyNow(anObject); }
 
         public static void DontDestroyOnLoad(Object anObject)
         {
@@ -63,7 +62,6 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
         public static T[] FindObjectsOfType<T>() where T : Object { return (T[])FindObjectsOfType(typeof(T)); }
-        public static Object FindObjectOfType(Type aType) { return FindObjectsOfType(aType).FirstOrDefault(); }
         public static Object[] FindObjectsOfType(Type aType)
         {
             var found = Player.sceneObjects.Where(g => g.activeInHierarchy).SelectMany(g => g.components)
@@ -103,14 +101,12 @@ namespace UnityEngine
 
         public bool activeSelf { get { return active; } }
         public bool activeInHierarchy { get { return active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
-        public SceneManagement.Scene scene { get { return SceneManagement.SceneManager.GetActiveScene(); } }
 
         public void SetActive(bool aValue)
         {
             if (active == aValue) return;
-            var before = Player.ActiveStates(this);
             active = aValue;
-            Player.ActivationChanged(this, before);
+            Player.ActivationChanged(this);
         }
 
         public bool CompareTag(string aTag) { return tag == aTag; }
@@ -164,17 +160,8 @@ namespace UnityEngine
 
         public static GameObject Find(string aName)
         {
-            if (aName.Contains("/"))
-            {
-                string[] parts = aName.Trim('/').Split(new[] { '/' }, 2);
-                var root = Player.sceneObjects.FirstOrDefault(g => g.transform.parent == null && g.name == parts[0] && g.activeInHierarchy);
-                var t = root?.transform.Find(parts[1]);
-                return t != null && t.gameObject.activeInHierarchy ? t.gameObject : null;
-            }
             return Player.sceneObjects.FirstOrDefault(g => g.name == aName && g.activeInHierarchy);
         }
-
-        public static GameObject FindWithTag(string aTag) { return Player.sceneObjects.FirstOrDefault(g => g.tag == aTag && g.activeInHierarchy); }
     }
 
     public class Component : Object
@@ -191,7 +178,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool anIncludeInactive = false) { return owner.GetComponentInChildren<T>(anIncludeInactive); }
         public T[] GetComponentsInChildren<T>(bool anIncludeInactive = false) { return owner.GetComponentsInChildren<T>(anIncludeInactive); }
         public bool CompareTag(string aTag) { return owner.CompareTag(aTag); }
-        public void SendMessage(string aMethodName, object aValue = null) { owner.SendMessage(aMethodName, aValue); }
     }
 
     public class Behaviour : Component
@@ -248,13 +234,10 @@ namespace UnityEngine
             return Player.StartCoroutine(this, (IEnumerator)m.Invoke(this, null), aMethodName);
         }
         public void StopCoroutine(string aMethodName) { Player.StopCoroutines(this, c => c.methodName == aMethodName); }
-        public void StopCoroutine(Coroutine aRoutine) { Player.StopCoroutines(this, c => c == aRoutine); }
         public void StopAllCoroutines() { Player.StopCoroutines(this, c => true); }
         public void Invoke(string aMethodName, float aTime) { Player.Invoke(this, aMethodName, aTime); }
         public void CancelInvoke() { Player.CancelInvokes(this); }
         public void CancelInvoke(string aMethodName) { Player.CancelInvokes(this, aMethodName); }
-        public bool IsInvoking(string aMethodName) { return Player.IsInvoking(this, aMethodName); }
-        public static void print(object aMessage) { Debug.Log(aMessage); }
     }
 
     public class ScriptableObject : Object

@@ -146,8 +146,7 @@ namespace UnityEngine
             return sceneObjects.SelectMany(g => g.components).OfType<MonoBehaviour>().ToList();
         }
 
-        internal static object ActiveStates(GameObject aGameObject) { return null; }
-        internal static void ActivationChanged(GameObject aGameObject, object aBefore) { Refresh(aGameObject, true); }
+        internal static void ActivationChanged(GameObject aGameObject) { Refresh(aGameObject, true); }
         internal static void EnabledChanged(Behaviour aBehaviour) { Refresh(aBehaviour); }
 
         internal static void ComponentAdded(Component aComponent)
@@ -358,7 +357,6 @@ namespace UnityEngine
 
         internal static void Invoke(MonoBehaviour anOwner, string aMethod, float aDelay) { invokes.Add((anOwner, aMethod, Time.time + aDelay)); }
         internal static void CancelInvokes(MonoBehaviour anOwner, string aMethod = null) { invokes.RemoveAll(i => i.owner == (object)anOwner && (aMethod == null || i.method == aMethod)); }
-        internal static bool IsInvoking(MonoBehaviour anOwner, string aMethod) { return invokes.Any(i => i.owner == (object)anOwner && i.method == aMethod); }
         #endregion
     }
 
@@ -366,11 +364,8 @@ namespace UnityEngine
     {
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get { return deltaTime; } }
         public static float realtimeSinceStartup { get { return time; } }
-        public static float timeSinceLevelLoad { get { return time; } }
         public static int frameCount { get; private set; }
-        public static float timeScale { get; set; } = 1f;
         internal static void Advance(float aDelta) { deltaTime = aDelta; time += aDelta; frameCount++; }
         internal static void Clear() { time = 0; deltaTime = 0; frameCount = 0; }
     }
@@ -399,7 +394,6 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
-        public bool isLoaded { get { return name != null; } }
     }
 
     public static class SceneManager

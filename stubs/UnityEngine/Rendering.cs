@@ -11,7 +11,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float fieldOfView { get; set; } = 60f;
-        public float nearClipPlane { get; set; } = 0.3f;
         public float aspect { get { return (float)Screen.width / Screen.height; } }
 
         public static Camera main { get { return allCameras.FirstOrDefault(c => c.CompareTag("MainCamera")); } }
@@ -24,13 +23,6 @@ namespace UnityEngine
             float t = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
             var local = new Vector3((2f * aPosition.x / Screen.width - 1f) * t * aspect, (2f * aPosition.y / Screen.height - 1f) * t, 1f);
             return new Ray(transform.position, transform.rotation * local);
-        }
-
-        public Vector3 WorldToScreenPoint(Vector3 aPosition)
-        {
-            Vector3 l = Quaternion.Inverse(transform.rotation) * (aPosition - transform.position);
-            float t = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-            return new Vector3((l.x / (l.z * t * aspect) + 1f) * 0.5f * Screen.width, (l.y / (l.z * t) + 1f) * 0.5f * Screen.height, l.z);
         }
     }
 
@@ -158,8 +150,6 @@ namespace UnityEngine
 
     public static class Physics
     {
-        public const int DefaultRaycastLayers = ~4;
-
         public static bool Raycast(Ray aRay, out RaycastHit aHit, float aMaxDistance, int aLayerMask)
         {
             aHit = default(RaycastHit);

@@ -118,7 +118,6 @@ namespace UnityEngine
         public int width { get; private set; }
         public int height { get; private set; }
         Color[] pixels;
-        public bool applied { get; private set; }
 
         public Texture2D(int aWidth, int aHeight) : this(aWidth, aHeight, TextureFormat.RGBA32, false) { }
         public Texture2D(int aWidth, int aHeight, TextureFormat aFormat, bool aMipChain)
@@ -128,9 +127,6 @@ namespace UnityEngine
             pixels = Enumerable.Repeat(new Color(0.8f, 0.8f, 0.8f, 1f), aWidth * aHeight).ToArray();
         }
 
-        public Color GetPixel(int x, int y) { return pixels[y * width + x]; }
-        public void SetPixel(int x, int y, Color aColor) { pixels[y * width + x] = aColor; }
-
         /// <summary>Reads the stand-in's frame: the renderer is not rebuilt, so the frame is one plain colour.</summary>
         public void ReadPixels(Rect aSource, int aDestX, int aDestY)
         {
@@ -139,7 +135,8 @@ namespace UnityEngine
                     pixels[(y + aDestY) * width + x + aDestX] = Screen.frameColor;
         }
 
-        public void Apply() { applied = true; }
+        /// <summary>Nothing to upload: there is no graphics device.</summary>
+        public void Apply() { }
 
         public byte[] EncodeToPNG()
         {

@@ -42,7 +42,6 @@ namespace UnityEngine
         {
             Vector3 p = position, s = lossyScale;
             Quaternion r = rotation;
-            var before = Player.ActiveStates(gameObject);
             parentTransform?.children.Remove(this);
             parentTransform = aParent;
             aParent?.children.Add(this);
@@ -53,7 +52,7 @@ namespace UnityEngine
                 Vector3 ps = aParent == null ? Vector3.one : aParent.lossyScale;
                 localScale = new Vector3(Div(s.x, ps.x), Div(s.y, ps.y), Div(s.z, ps.z));
             }
-            Player.ActivationChanged(gameObject, before);
+            Player.ActivationChanged(gameObject);
         }
         static float Div(float a, float b) { return b == 0 ? a : a / b; }
 
@@ -107,30 +106,23 @@ namespace UnityEngine
             return new Vector3(Div(p.x, localScale.x), Div(p.y, localScale.y), Div(p.z, localScale.z));
         }
 
-        public Vector3 TransformDirection(Vector3 aDirection) { return rotation * aDirection; }
-        public Vector3 InverseTransformDirection(Vector3 aDirection) { return Quaternion.Inverse(rotation) * aDirection; }
-
-        public void Translate(Vector3 aTranslation) { Translate(aTranslation, Space.Self); }
         public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
         public void Translate(Vector3 aTranslation, Space aSpace)
         {
             position += aSpace == Space.World ? aTranslation : rotation * aTranslation;
         }
 
-        public void Rotate(Vector3 anAxis, float anAngle) { Rotate(anAxis, anAngle, Space.Self); }
         public void Rotate(Vector3 anAxis, float anAngle, Space aSpace)
         {
             if (aSpace == Space.Self) localRotation = localRotation * Quaternion.AngleAxis(anAngle, anAxis);
             else rotation = Quaternion.AngleAxis(anAngle, anAxis) * rotation;
         }
 
-        public void LookAt(Vector3 aWorldPosition) { LookAt(aWorldPosition, Vector3.up); }
         public void LookAt(Vector3 aWorldPosition, Vector3 anUp)
         {
             Vector3 d = aWorldPosition - position;
             if (d != Vector3.zero) rotation = Quaternion.LookRotation(d, anUp);
         }
-        public void LookAt(Transform aTarget) { LookAt(aTarget.position, Vector3.up); }
     }
 
     public sealed class RectTransform : Transform

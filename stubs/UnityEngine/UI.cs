@@ -16,8 +16,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction aCall) { listeners.Add(aCall); }
-        public void RemoveListener(UnityAction aCall) { listeners.Remove(aCall); }
-        public void RemoveAllListeners() { listeners.Clear(); }
         public void Invoke() { foreach (var l in listeners.ToList()) l(); }
     }
 
@@ -25,8 +23,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> aCall) { listeners.Add(aCall); }
-        public void RemoveListener(UnityAction<T0> aCall) { listeners.Remove(aCall); }
-        public void RemoveAllListeners() { listeners.Clear(); }
         public void Invoke(T0 anArgument) { foreach (var l in listeners.ToList()) l(anArgument); }
     }
 }
@@ -44,7 +40,6 @@ namespace UnityEngine.EventSystems
     public class BaseEventData
     {
         public BaseEventData(EventSystem anEventSystem) { }
-        public GameObject selectedObject { get; set; }
     }
 
     public class PointerEventData : BaseEventData
@@ -120,7 +115,6 @@ namespace UnityEngine.UI
     {
         public Color color { get; set; } = Color.white;
         public bool raycastTarget { get; set; } = true;
-        public RectTransform rectTransform { get { return transform as RectTransform; } }
     }
 
     public class MaskableGraphic : Graphic { }

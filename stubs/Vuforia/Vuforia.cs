@@ -63,12 +63,11 @@ namespace Vuforia
         public enum CameraDirection { CAMERA_DEFAULT, CAMERA_BACK, CAMERA_FRONT }
         public static CameraDevice Instance { get; internal set; } = new CameraDevice();
         CameraDirection direction = CameraDirection.CAMERA_BACK;
-        public bool IsStarted { get; private set; } = true;
 
         public bool Init(CameraDirection aDirection) { direction = aDirection == CameraDirection.CAMERA_DEFAULT ? CameraDirection.CAMERA_BACK : aDirection; return true; }
         public bool Deinit() { return true; }
-        public bool Start() { IsStarted = true; return true; }
-        public bool Stop() { IsStarted = false; return true; }
+        public bool Start() { return true; }
+        public bool Stop() { return true; }
         public CameraDirection GetCameraDirection() { return direction; }
     }
 }
