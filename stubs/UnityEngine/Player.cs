@@ -316,7 +316,7 @@ namespace UnityEngine
                 if (!moved) { co.stack.Pop(); continue; }
                 object cur = top.Current;
                 co.waitFrame = Time.frameCount;
-                if (cur is IEnumerator nested && !(top is CustomYieldInstruction)) { co.stack.Push(nested); continue; }
+                if (cur is IEnumerator nested) { co.stack.Push(nested); continue; }
                 if (cur is Coroutine || cur is AsyncOperation) co.waitingFor = cur;
                 else if (cur is WaitForSeconds w) co.waitingFor = Time.time + w.seconds;
                 else if (cur is WaitForEndOfFrame) co.waitingFor = EndOfFrame;
