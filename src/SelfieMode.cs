@@ -112,6 +112,7 @@ public class SelfieMode : MonoBehaviour {
     // The returned object is not kept; the code below relies on Animals.Create having set
     // currentAnimal.
     if (Animals.currentAnimal == null) Animals.Create();
+    Animals.currentAnimal.SetActive(true);
 
     Animals.currentAnimal.GetComponent<TargetRendererToggler>().ShowTrackedObject();
 

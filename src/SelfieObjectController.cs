@@ -324,12 +324,10 @@ public class SelfieObjectController : MonoBehaviour {
 
 		if(isiOS)
 		{
-			// On iOS the bounds are negated to match the mirrored space; each pair stays ordered,
-			// because negating swaps min and max.
-			BoundsX[0] *= -1;
-			BoundsX[1] *= -1;
-			BoundsY[0] *= -1;
-			BoundsY[1] *= -1;
+			// On iOS the bounds are negated to match the mirrored space; each pair is swapped as it is
+			// negated, so it stays ordered.
+			BoundsX = new float[2]{ -BoundsX[1], -BoundsX[0] };
+			BoundsY = new float[2]{ -BoundsY[1], -BoundsY[0] };
 		}
 	}
 

@@ -37,6 +37,17 @@ public class SelfieTests : GameTest
     }
 
     [Fact]
+    public void SelfieModeShowsTheAnimalAfterTheTargetWasLost()
+    {
+        EnterGame("Elephant");
+        Run("target found", "frames 5", "target lost", "frames 5", "click SelfieButton", "frames 35");
+        Assert.True(Animals.currentAnimal.activeSelf);
+        Assert.Equal(new Vector3(0, 0, 5), Animal().position);
+        Assert.NotNull(Animal().GetComponent<SelfieObjectController>());
+        Assert.Equal(CameraDevice.CameraDirection.CAMERA_FRONT, CameraDevice.Instance.GetCameraDirection());
+    }
+
+    [Fact]
     public void PanAndZoomStayInsideTheBounds()
     {
         IntoSelfie();
@@ -71,5 +82,15 @@ public class SelfieTests : GameTest
         Assert.Null(Camera.main.GetComponent<InvertCullingScript>());
         Assert.False(GL.invertCulling);
         Assert.True(Animal().localScale.y > 0);
+    }
+
+    [Fact]
+    public void OnIOSASmallPanMovesTheAnimalALittle()
+    {
+        Application.platform = RuntimePlatform.IPhonePlayer;
+        IntoSelfie();
+        Run("tap 960 540", "drag 980 540", "release 980 540");
+        Assert.InRange(Animal().position.x, -0.5f, 0.5f);
+        Assert.InRange(Animal().position.y, -0.5f, 0.5f);
     }
 }
