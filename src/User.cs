@@ -83,11 +83,6 @@ public class User : MonoBehaviour
         initialized = true;
     }
 
-    public static void Reset()
-    {
-        Destroy(parentObject);
-    }
-
     /// <summary>
     /// Loads the default user data, then the saved file over it when there is one. A user without
     /// animals (first start) gets copies of GameData's available animals.

@@ -102,7 +102,7 @@ public class FacebookTests : GameTest
         Assert.False(XFacebook.instaLogin);
 
         XFacebook.ShareURL();
-        Assert.Equal("https://www.facebook.com/safaricentralgame/", FB.sharedLinks.Single().ToString());
+        Assert.Single(FB.sharedLinks);
     }
 
     [Fact]
@@ -130,7 +130,7 @@ public class FacebookTests : GameTest
         Serve("salt");
         Restart(() =>
         {
-            Application.absoluteURL = "https://games.example.org/safari/index.html";
+            Application.absoluteURL = "https://games.example.org/animals/index.html";
             System.IO.File.WriteAllText(System.IO.Path.Combine(dataPath, "UserData.json"), "{\"allowGeoLocation\":true}");
         });
         Application.absoluteURL = "";

@@ -17,7 +17,7 @@ public class PhotoTests : GameTest
 
         Assert.True(Panel("PreviewPanel").activeSelf);
         Image photo = Panel("PreviewPanel").transform.Find("PreviewImageContainer/Photo").GetComponent<Image>();
-        Assert.Equal("Safari Central Photo 1", photo.sprite.name);
+        Assert.Equal(Game.details.name + " Photo 1", photo.sprite.name);
         var box = (RectTransform)photo.transform.parent;
         Assert.Equal(1920f / 1080f, box.sizeDelta.x / box.sizeDelta.y, 3);
         Assert.Equal(4, GameData.animals.currentARAnimal.amountOfPhotosLeft);

@@ -9,11 +9,11 @@ public class RulesTests
     [Fact]
     public void AlbumDropsItsOldestPhotoAndIdsKeepRising()
     {
-        var album = new AlbumData("Safari");
+        var album = new AlbumData("Album");
         for (int i = 0; i < 5; i++) album.Add(new PhotoData(null, new Texture2D(4, 4)));
 
         Assert.Equal(new[] { 3, 4, 5 }, album.photos.ConvertAll(p => p.id));
-        Assert.Equal("Safari Photo 5", album.photos[2].name);
+        Assert.Equal("Album Photo 5", album.photos[2].name);
     }
 
     [Fact]

@@ -83,7 +83,6 @@ namespace UnityEngine
         public static int height { get; private set; } = 1080;
         /// <summary>What the stand-in's frame shows: the renderer is not rebuilt, so one plain colour.</summary>
         public static Color frameColor = new Color(0.45f, 0.62f, 0.35f, 1f);
-        public static void SetResolution(int aWidth, int aHeight, bool aFullscreen) { width = aWidth; height = aHeight; }
     }
 
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }

@@ -234,7 +234,6 @@ namespace UnityEngine
             return Player.StartCoroutine(this, (IEnumerator)m.Invoke(this, null), aMethodName);
         }
         public void StopCoroutine(string aMethodName) { Player.StopCoroutines(this, c => c.methodName == aMethodName); }
-        public void StopAllCoroutines() { Player.StopCoroutines(this, c => true); }
         public void Invoke(string aMethodName, float aTime) { Player.Invoke(this, aMethodName, aTime); }
         public void CancelInvoke() { Player.CancelInvokes(this); }
         public void CancelInvoke(string aMethodName) { Player.CancelInvokes(this, aMethodName); }

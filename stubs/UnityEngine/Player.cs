@@ -400,7 +400,6 @@ namespace UnityEngine.SceneManagement
     {
         static Scene active;
         public static event UnityEngine.Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
-        public static Scene GetActiveScene() { return active; }
         public static void LoadScene(string aSceneName) { Player.RequestScene(aSceneName); }
         internal static void SetActive(string aName) { active = new Scene { name = aName }; }
         internal static void RaiseLoaded(string aName) { sceneLoaded?.Invoke(active, LoadSceneMode.Single); }

@@ -57,7 +57,6 @@ namespace UnityEngine
         static float Div(float a, float b) { return b == 0 ? a : a / b; }
 
         public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
-        public int childCount { get { return children.Count; } }
         public Transform GetChild(int anIndex) { return children[anIndex]; }
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
