@@ -20,6 +20,15 @@ public class AnimalWalkBaseScript : MonoBehaviour
             InputManager.Instance.GetComponent<InputVisuals>().TouchTargetPlaceEvent += OnTouchTargetPlace;
     }
 
+    /// <summary>
+    /// Unsubscribes again, so a destroyed animal's script is no longer called on a tap.
+    /// </summary>
+    protected void OnDestroy()
+    {
+        if (InputManager.Instance != null && InputManager.Instance.GetComponent<InputVisuals>() != null)
+            InputManager.Instance.GetComponent<InputVisuals>().TouchTargetPlaceEvent -= OnTouchTargetPlace;
+    }
+
     protected virtual void OnTouchTargetPlace(TouchTargetVisuals _targetVisuals)
     {
     }

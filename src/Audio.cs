@@ -76,6 +76,8 @@ public class Audio : MonoBehaviour {
 		
 		currentMusicName = string.Empty;
 		
+		initialized = true;
+		
 		Debug.Log("[Audio] Available...");
 	}
 	

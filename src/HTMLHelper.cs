@@ -76,10 +76,12 @@ public class HTMLHelper : MonoBehaviour
         // A fresh object replaces any earlier location before the request, so stale values never
         // mix with new ones.
         User.geoLocation = new UserDataGeoLocation();
-        WWW someRequest = new WWW("https://freegeoip.net/json/");
-        yield return someRequest;
-        // Fills only the fields whose names match keys in the JSON reply. Other fields keep their
-        // defaults.
-        JsonUtility.FromJsonOverwrite(someRequest.text, User.geoLocation);
+        using (WWW someRequest = new WWW("https://freegeoip.net/json/"))
+        {
+            yield return someRequest;
+            // Fills only the fields whose names match keys in the JSON reply. Other fields keep their
+            // defaults.
+            JsonUtility.FromJsonOverwrite(someRequest.text, User.geoLocation);
+        }
     }
 }

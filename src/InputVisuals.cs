@@ -193,6 +193,9 @@ public class InputVisuals : MonoBehaviour
                     var inner = targetIcon.transform.Find("Touch Target Icon");
                     if (inner != null)
                     {
+                     // A marker placed again (a touch that started off the floor) stops its
+                     // earlier drop and bob first.
+                     inner.DOKill();
                      inner.GetComponent<SpriteRenderer>().DOFade(1f, targetIconFadeDuration);
                      inner.DOScale(new Vector3(1f, 1f, 1f), targetIconFadeDuration);
                      // Drops to iconTargetYPos over 0.95 s, then bobs out and back forever, one
@@ -202,6 +205,7 @@ public class InputVisuals : MonoBehaviour
                          seq.Append(inner.DOLocalMoveZ(iconTargetTweenYPos, 0.95f));
                          seq.Append(inner.DOLocalMoveZ(iconTargetYPos, 0.95f));
                          seq.SetLoops(-1);
+                         seq.SetTarget(inner);
                          seq.Play();
                      });
                     }

@@ -130,8 +130,7 @@ public class PanelScript : MonoBehaviour, IPointerDownHandler, IDragHandler, IEn
         {
             return;
         }
-        // Stops at the first button that already has an EventTrigger, so buttons after it in the
-        // array are left unwired.
+        // A button that already has an EventTrigger keeps it; the buttons after it are still wired.
         foreach (Button bt in buttons)
         {
             GameObject buttonGo = bt.gameObject;
@@ -147,7 +146,7 @@ public class PanelScript : MonoBehaviour, IPointerDownHandler, IDragHandler, IEn
             }
             else
             {
-                break;
+                continue;
             }
         }
     }

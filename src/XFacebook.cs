@@ -332,6 +332,8 @@ public class XFacebook : MonoBehaviour {
    private static void OnGetUserDetails(IGraphResult graphResult) {
       if (!string.IsNullOrEmpty(graphResult.Error)) {
          Log("OnGetUserDetails(). Could not get userdetails.");
+         XFacebook.waitingForCallback = false;
+         InterfaceScript.instance.SetPanelActive("WaitingPanel", false);
 
          return;
       }
@@ -545,19 +547,18 @@ public class XFacebook : MonoBehaviour {
                UploadSuccess();
             } else {
                // Code 190 marks an invalid page token, so the next stored token, and finally the
-               // fallback, is tried. Other non-200 codes except 322 get no dialog and leave the
-               // waiting panel open.
+               // fallback, is tried. Any other non-200 code but 322 is a failure.
                if (haserror && graphResult.error.code == 190) {
                   // Error validating access token.
                   uploadSuccess = false;
                   UploadToAlbum();
-               }
-
-               // Code 322 is treated as success, so the user sees the same confirmation as for a
-               // 200.
-               if (haserror && graphResult.error.code == 322) {
+               } else if (haserror && graphResult.error.code == 322) {
+                  // Code 322 is treated as success, so the user sees the same confirmation as for
+                  // a 200.
                   uploadSuccess = true;
                   UploadSuccess();
+               } else {
+                  UploadFailure();
                }
             }
          }

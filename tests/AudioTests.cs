@@ -89,6 +89,14 @@ public class AudioTests : GameTest
     }
 
     [Fact]
+    public void InitializingAgainKeepsOneManagerAndListener()
+    {
+        Audio.Initialize();
+        Assert.Single(Object.FindObjectsOfType<Audio>());
+        Assert.Single(Object.FindObjectsOfType<AudioListener>());
+    }
+
+    [Fact]
     public void SkippingThePreloaderFadesAndPlaysTheNextSound()
     {
         Run("frames 20", "key Submit");

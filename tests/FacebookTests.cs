@@ -1,5 +1,9 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using Facebook.Unity;
 using Servers;
 using UnityEngine;
@@ -76,6 +80,33 @@ public class FacebookTests : GameTest
         Assert.True(XFacebook.fallbackResult.error);
         Assert.True(Logged("Dialog was Custom"));
         Assert.False(Logged("Dialog was PhotoSupportShareDone"));
+    }
+
+    [Fact]
+    public void AnUploadRefusedForAnotherReasonEndsInTheCustomDialog()
+    {
+        PhotoAndSignIn();
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        string url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        using (var busy = new HttpListener())
+        {
+            busy.Prefixes.Add(url + "/");
+            busy.Start();
+            busy.GetContextAsync().ContinueWith(c =>
+            {
+                c.Result.Request.InputStream.CopyTo(Stream.Null);
+                c.Result.Response.StatusCode = 500;
+                byte[] body = Encoding.UTF8.GetBytes("{\"error\":{\"message\":\"Service temporarily unavailable\",\"code\":2}}");
+                c.Result.Response.OutputStream.Write(body, 0, body.Length);
+                c.Result.Response.Close();
+            });
+            Environment.SetEnvironmentVariable("GAME_WEB_REDIRECT", url);
+            Run("click SupportShareUploadButton", "frames 10");
+        }
+        Assert.True(Logged("Dialog was Custom"));
+        Assert.False(Panel("WaitingPanel").activeSelf);
     }
 
     [Fact]

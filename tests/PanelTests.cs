@@ -23,6 +23,9 @@ public class PanelTests : GameTest
         field.transform.SetParent(panel.transform);
         var text = new GameObject("Text").AddComponent<Text>();
         text.transform.SetParent(field.transform);
+        var help = new GameObject("HelpButton").AddComponent<Button>();
+        help.transform.SetParent(panel.transform);
+        form.SetButton(help.gameObject);
         var button = new GameObject("OkButton").AddComponent<Button>();
         button.gameObject.AddComponent<Image>();
         button.transform.SetParent(panel.transform);
@@ -34,6 +37,8 @@ public class PanelTests : GameTest
         Assert.Equal(Color.grey, text.color);
         Assert.False(EventSystem.Click(button.gameObject));
         form.EnableButtons();
+        Assert.True(EventSystem.Click(button.gameObject));
+        Assert.True(Logged("Button was OkButton"));
         Assert.True(field.interactable);
         Assert.Equal(Color.white, text.color);
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using DG.Tweening;
 using UnityEngine;
 using Xunit;
 
@@ -31,6 +32,22 @@ public class TapToMoveTests : GameTest
 
         Run("tap 1200 300", "release 1200 300", "frames 10");
         Assert.True(Model().GetComponent<AnimalWalkScript>().IsWalking);
+    }
+
+    [Fact]
+    public void AMarkerMovedAndPlacedAgainBobsOnceAndADestroyedAnimalHearsNoMore()
+    {
+        OnTarget("Elephant");
+        Run("tap 500 200", "release 500 200", "frames 70");
+        GameObject marker = GameObject.Find("Touch Target Pivot");
+        int playing = DOTween.TotalPlayingTweens();
+        Run("camera 0 0.5 -3", "tap 900 1070", "drag 900 300", "release 900 300", "frames 70");
+        Assert.Same(marker, GameObject.Find("Touch Target Pivot"));
+        Assert.Equal(playing, DOTween.TotalPlayingTweens());
+
+        Object.Destroy(Animals.currentAnimal);
+        Run("frames 1");
+        Assert.Null(InputManager.Instance.GetComponent<InputVisuals>().TouchTargetPlaceEvent);
     }
 
     [Fact]

@@ -36,6 +36,12 @@ public class TrackingTests : GameTest
         Assert.Null(animal.parent);
         Assert.Equal(Vector3.one, animal.localScale);
         Assert.True(InterfaceScript.instance.gamePanelScript.searchingTarget);
+
+        var handler = target.GetComponent<Vuforia.SafariCentralTrackableEventHandler>();
+        handler.enabled = false;
+        handler.enabled = true;
+        Run("target found", "frames 2");
+        Assert.True(animal.gameObject.activeSelf);
     }
 
     [Fact]
@@ -45,7 +51,9 @@ public class TrackingTests : GameTest
         Assert.Equal(new[] { TrackerDistanceState.TooFar }, states);
         Assert.False(Logged("Initial track"));
 
-        Run("camera 0 1 -1", "frames 2", "camera 0 0.1 -0.1", "frames 2", "camera 0 1 -1", "target extended", "frames 2", "target lost", "frames 2");
+        Run("camera 0 1 -1", "frames 2", "camera 0 0.1 -0.1", "frames 2", "camera 0 1 -1", "target extended", "frames 2");
+        Assert.Equal(TrackerDistanceState.InRange, states[states.Count - 1]);
+        Run("target lost", "frames 2");
         Assert.Equal(new[] { TrackerDistanceState.TooFar, TrackerDistanceState.InRange, TrackerDistanceState.TooClose, TrackerDistanceState.InRange, TrackerDistanceState.None }, states);
         Assert.Single(log.FindAll(l => l == "Initial track"));
     }

@@ -33,6 +33,16 @@ namespace Vuforia
       scale = transform.localScale * GameData.animals.currentARAnimal.sizeMultiplier;
     }
 
+    // OnDisable unregisters, so enabling again registers anew; the first enable comes before Start,
+    // which registers then.
+    void OnEnable()
+    {
+      if(mTrackableBehaviour)
+      {
+        mTrackableBehaviour.RegisterTrackableEventHandler(this);
+      }
+    }
+
   
 
   #endregion // UNTIY_MONOBEHAVIOUR_METHODS

@@ -18,6 +18,7 @@ namespace DG.Tweening
         internal TweenCallback onComplete;
         internal int loops = 1;
         internal bool inSequence;
+        internal object target;
         public bool active { get; internal set; } = true;
 
         protected Tween() { DOTween.Add(this); }
@@ -61,12 +62,11 @@ namespace DG.Tweening
     public class Tweener : Tween
     {
         readonly Func<Action<float>> begin;
-        readonly UnityEngine.Object target;
         Action<float> step;
 
         internal Tweener(UnityEngine.Object aTarget, float aDuration, Func<Action<float>> aBegin) { target = aTarget; duration = aDuration; begin = aBegin; }
 
-        internal override bool TargetGone { get { return target == null; } }
+        internal override bool TargetGone { get { return (UnityEngine.Object)target == null; } }
         internal override void Apply(float aProgress) { step = step ?? begin(); step(aProgress); }
         internal override void Restart() { }
     }
@@ -118,6 +118,16 @@ namespace DG.Tweening
 
         public static Sequence Sequence() { return new Sequence(); }
 
+        /// <summary>Kills the tweens (sequences too) whose target is aTarget; returns how many.</summary>
+        public static int Kill(object aTarget)
+        {
+            var killed = tweens.Where(t => t.active && !t.inSequence && ReferenceEquals(t.target, aTarget)).ToList();
+            killed.ForEach(t => t.Kill());
+            return killed.Count;
+        }
+
+        public static int TotalPlayingTweens() { return tweens.Count(t => t.active && !t.inSequence); }
+
         internal static void Add(Tween aTween)
         {
             if (!hooked)
@@ -144,6 +154,7 @@ namespace DG.Tweening
     {
         public static T SetEase<T>(this T aTween, Ease anEase) where T : Tween { aTween.ease = anEase; return aTween; }
         public static T OnComplete<T>(this T aTween, TweenCallback anAction) where T : Tween { aTween.onComplete = anAction; return aTween; }
+        public static T SetTarget<T>(this T aTween, object aTarget) where T : Tween { aTween.target = aTarget; return aTween; }
     }
 
     public static class ShortcutExtensions
@@ -167,6 +178,8 @@ namespace DG.Tweening
                 return p => aTarget.rotation = Quaternion.Slerp(start, end, p);
             });
         }
+
+        public static int DOKill(this Component aTarget) { return DOTween.Kill(aTarget); }
 
         public static Tweener DOScale(this Transform aTarget, Vector3 anEnd, float aDuration) { return To(aTarget, aDuration, () => aTarget.localScale, v => aTarget.localScale = v, anEnd, L); }
         public static Tweener DOLocalMoveZ(this Transform aTarget, float anEnd, float aDuration)
