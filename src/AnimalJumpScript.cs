@@ -201,8 +201,7 @@ public class AnimalJumpScript : AnimalWalkBaseScript
     void MoveToGoal()
     {
         durationToGoal = Mathf.Min(sourceDurationToGoal, durationToGoal + Time.deltaTime);
-        var myValue = durationToGoal / sourceDurationToGoal;
-        transform.position = Vector3.Lerp(startPosition, activeGoal, myValue);
+        transform.position = Vector3.Lerp(startPosition, activeGoal, durationToGoal / sourceDurationToGoal);
 
         animatorComponent.SetBool(walkingAnimationVariable, true);
     }
@@ -218,10 +217,9 @@ public class AnimalJumpScript : AnimalWalkBaseScript
 
         float angle = Vector3.Angle(transform.forward, activeGoal - transform.position);
 
-        float _minimumAngularSpeed = minimumAngularSpeed;
         float timeToRotate = ((180 - angle) / (rotationSpeed * 180 + 1e-9f));
 
-        timeToRotate = Mathf.Clamp(timeToRotate, _minimumAngularSpeed, Mathf.Infinity);
+        timeToRotate = Mathf.Clamp(timeToRotate, minimumAngularSpeed, Mathf.Infinity);
 
         rotateTween = transform.DOLookAt(activeGoal, timeToRotate).SetEase(Ease.Linear);
     }

@@ -201,10 +201,9 @@ public class AnimalWalkScript : AnimalWalkBaseScript
 
         float angle = Vector3.Angle(transform.forward, activeGoal - transform.position);
 
-        float _minimumAngularSpeed = minimumAngularSpeed;
         float timeToRotate = ((180 - angle) / (rotationSpeed * 180 + 1e-9f));
 
-        timeToRotate = Mathf.Clamp(timeToRotate, _minimumAngularSpeed, Mathf.Infinity);
+        timeToRotate = Mathf.Clamp(timeToRotate, minimumAngularSpeed, Mathf.Infinity);
 
         rotateTween = transform.DOLookAt(activeGoal, timeToRotate).SetEase(Ease.Linear);
     }

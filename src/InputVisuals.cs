@@ -81,7 +81,7 @@ public class InputVisuals : MonoBehaviour
  
     private void PlaceRipple(Vector2 screenPos)
     {
-        var ripple = Instantiate(ripplePrefab) as GameObject;
+        var ripple = Instantiate(ripplePrefab);
         var rippleRecTransform = ripple.GetComponent<RectTransform>();
         rippleRecTransform.SetParent(UIPlane);
         rippleRecTransform.anchoredPosition = screenPos;
@@ -122,7 +122,7 @@ public class InputVisuals : MonoBehaviour
             targetIcon.GetComponent<TouchTargetVisuals>().Remove(false);
         }
      
-        targetIcon = Instantiate(targetPrefab) as GameObject;
+        targetIcon = Instantiate(targetPrefab);
         targetIcon.name = "Touch Target Pivot";
      
         // Listeners run before TouchTargetVisuals is added and before position and fade are set.

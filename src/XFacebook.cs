@@ -223,8 +223,7 @@ public class XFacebook : MonoBehaviour {
 
          // Keeps the editor's SDK helper object out of saved scenes while in play mode.
          if (Application.isEditor && Application.isPlaying) {
-            var guos = GameObject.Find("UnityFacebookSDKPlugin");
-            guos.hideFlags = HideFlags.DontSave;
+            GameObject.Find("UnityFacebookSDKPlugin").hideFlags = HideFlags.DontSave;
          } 
 
          // A session restored at startup goes through the normal login path with a null result;
@@ -539,8 +538,6 @@ public class XFacebook : MonoBehaviour {
             graphResult = new XFacebookGraphResult();
             JsonUtility.FromJsonOverwrite(www.downloadHandler.text, graphResult);
 
-            bool haserror = graphResult.hasError;
-
             // Any 200 counts as success, even if the body parsed with an error.
             if (www.responseCode == 200) {
                uploadSuccess = true;
@@ -548,11 +545,11 @@ public class XFacebook : MonoBehaviour {
             } else {
                // Code 190 marks an invalid page token, so the next stored token, and finally the
                // fallback, is tried. Any other non-200 code but 322 is a failure.
-               if (haserror && graphResult.error.code == 190) {
+               if (graphResult.hasError && graphResult.error.code == 190) {
                   // Error validating access token.
                   uploadSuccess = false;
                   UploadToAlbum();
-               } else if (haserror && graphResult.error.code == 322) {
+               } else if (graphResult.hasError && graphResult.error.code == 322) {
                   // Code 322 is treated as success, so the user sees the same confirmation as for
                   // a 200.
                   uploadSuccess = true;
@@ -670,7 +667,7 @@ public class XFacebook : MonoBehaviour {
             // routeToShop is whatever the caller set last and stays set after the purchase.
             parameters["routeToPurchase"] = routeToShop;
 
-            FB.LogPurchase((float)bp.Price, bp.CurrencyCode, parameters);
+            FB.LogPurchase(bp.Price, bp.CurrencyCode, parameters);
             break;
       }
    }
