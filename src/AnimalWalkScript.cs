@@ -245,9 +245,9 @@ public class AnimalWalkScript : AnimalWalkBaseScript
         return goal;
     }
 
-    private float GetAngleToTarget(Vector3 targetPositon)
+    private float GetAngleToTarget(Vector3 targetPosition)
     {
-        Vector3 locPos = transform.InverseTransformPoint(targetPositon);
+        Vector3 locPos = transform.InverseTransformPoint(targetPosition);
         return Mathf.Atan2(locPos.x, locPos.z) * Mathf.Rad2Deg;
     }
 

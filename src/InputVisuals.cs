@@ -99,15 +99,15 @@ public class InputVisuals : MonoBehaviour
             return;
         }
      
-        var geoPointObjectIsEnabled = false;
+        var animalIsVisible = false;
         if (TrackerHandler.Instance.AnimalRendererToggler != null)
         {
-            geoPointObjectIsEnabled = TrackerHandler.Instance.AnimalRendererToggler.IsVisible;
+            animalIsVisible = TrackerHandler.Instance.AnimalRendererToggler.IsVisible;
         }
      
         // Losing tracking or hiding the animal removes any current marker and places none.
         if ((TrackerHandler.Instance.Status != Vuforia.TrackableBehaviour.Status.TRACKED
-            && TrackerHandler.Instance.Status != Vuforia.TrackableBehaviour.Status.EXTENDED_TRACKED) || !geoPointObjectIsEnabled)
+            && TrackerHandler.Instance.Status != Vuforia.TrackableBehaviour.Status.EXTENDED_TRACKED) || !animalIsVisible)
         {
             if (targetIcon != null)
             {

@@ -260,9 +260,9 @@ public class SelfieObjectController : MonoBehaviour {
 		lastPanPosition = newPanPosition;
 	}
 
-	void RotateObject(Vector3 newRotatePosision)
+	void RotateObject(Vector3 newRotatePosition)
 	{
-		Vector3 offset = cam.ScreenToViewportPoint(lastRotatePosition - newRotatePosision);
+		Vector3 offset = cam.ScreenToViewportPoint(lastRotatePosition - newRotatePosition);
 
 		if(isiOS)
 		{
@@ -278,7 +278,7 @@ public class SelfieObjectController : MonoBehaviour {
 		// Clearing the z Euler angle stops roll from building up across combined pitch and yaw
 		// rotations.
 		transform.eulerAngles = transform.eulerAngles.SetZ(0);
-		lastRotatePosition = newRotatePosision;
+		lastRotatePosition = newRotatePosition;
 	}
 
 	void ZoomObject(float offset, float speed)

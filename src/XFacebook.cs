@@ -21,7 +21,7 @@ public class XFacebook : MonoBehaviour {
    [SerializeField] private bool WaitingForCallback;
    [SerializeField] private string State;
    [SerializeField] private AccessToken AccessToken;
-   [SerializeField] private string AccesTokenString;
+   [SerializeField] private string AccessTokenString;
 
    [SerializeField] private FacebookStateTypes LastState;
    [SerializeField] private List<string> ReadPermissions = new List<string>() { "public_profile", "email", "user_friends" };
@@ -55,7 +55,7 @@ public class XFacebook : MonoBehaviour {
 
    public static AccessToken accessToken { get { return instance.AccessToken; } set { instance.AccessToken = value; } }
 
-   public static string accesTokenString { get { return instance.AccesTokenString; } set { instance.AccesTokenString = value; } }
+   public static string accessTokenString { get { return instance.AccessTokenString; } set { instance.AccessTokenString = value; } }
 
    public static FacebookStateTypes lastState { get { return instance.LastState; } set { instance.LastState = value; } }
 
@@ -293,7 +293,7 @@ public class XFacebook : MonoBehaviour {
 
          XFacebook.accessToken = Facebook.Unity.AccessToken.CurrentAccessToken;
 
-         XFacebook.accesTokenString = XFacebook.accessToken.TokenString;
+         XFacebook.accessTokenString = XFacebook.accessToken.TokenString;
 
          XFacebook.lastState = XFacebook.FacebookStateTypes.Connected;
          GetUserDetails(result);
@@ -587,7 +587,6 @@ public class XFacebook : MonoBehaviour {
       string url = "https://safaricentral.backend.example/backup/helper.php";
       WWWForm form = new WWWForm();
       string userID = accessToken.UserId;
-      string accessTokenString = accesTokenString;
       string condiment = GameData.partners.mainPartner.facebookData.condiment;
       form.AddField("userID", userID);
       form.AddField("accessToken", accessTokenString);
