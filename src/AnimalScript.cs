@@ -6,7 +6,4 @@ using UnityEngine;
 /// </summary>
 public class AnimalScript : MonoBehaviour
 {
-    public AnimalScript()
-    {
-    }
 }

@@ -2,10 +2,6 @@ using UnityEngine;
 
 public class InvertCullingScript : MonoBehaviour
 {
-  public InvertCullingScript()
-  {
-  }
-
   public void OnPreRender()
   {
     // Reversing culling while this camera renders keeps faces visible when the image is mirrored,

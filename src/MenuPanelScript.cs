@@ -5,10 +5,6 @@ using TMPro;
 
 public class MenuPanelScript : PanelScript
 {
-    public MenuPanelScript()
-    {
-    }
-
     protected override void InitializeSpecific()
     {
     }

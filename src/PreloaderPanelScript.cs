@@ -11,10 +11,6 @@ public class PreloaderPanelScript : PanelScript
 	public bool gameLoaded = false;
 	public float minimumTime;
 
-	public PreloaderPanelScript()
-	{
-	}
-
 	protected override void InitializeSpecific()
 	{
 		// Needs a child named "PreloaderDescription" holding a TextMeshProUGUI.

@@ -8,10 +8,6 @@ public class PreviewPanelScript : PanelScript
     public Image photo;
     public float spriteRatio;
 
-    public PreviewPanelScript()
-    {
-    }
-
     protected override void InitializeSpecific()
     {
 

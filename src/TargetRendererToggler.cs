@@ -90,7 +90,7 @@ public class TargetRendererToggler : MonoBehaviour {
 
 		foreach(var renderer in objectRenderers)
 		{
-			renderer.enabled = false;;
+			renderer.enabled = false;
 		}
 
 		blobShadow.enabled = false;

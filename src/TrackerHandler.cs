@@ -195,7 +195,7 @@ public class TrackerHandler : MonoBehaviour, ITrackableEventHandler
 				if(previousStatus == TrackableBehaviour.Status.NO_POSE)
 				{
 					ResetAnimal();
-				};
+				}
 				if ( isTimedOut )
 				{
 					// wasTimedOut lets the next InRange transition raise InRangeAfterLostEvent

@@ -120,9 +120,6 @@ public class XFacebook : MonoBehaviour {
       public bool error = true;
       public string accessToken = "0";
 
-      public FallbackTokenResult() {
-      }
-
       /// <summary>
       /// The server sends the token reversed; it is turned back here before use. Null or empty
       /// tokens are left as they are.
